@@ -62,6 +62,12 @@ public class TapJoyVideoManager : MonoBehaviour {
     public void HandleVideoError(TJPlacement placement, string message) {
         if (AdsCallback.reactivateAudio)
             AudioListener.pause = false;
+        // A revive video that did not play to the end ends the round, as AdsCallback does.
+        try {
+            if (AdsCallback.caller == AdsCallback.Caller.Worldspawner)
+                GameObject.Find("WorldSpawner").GetComponent<WorldSpawner>().AdChrashed();
+        } catch {
+        }
         // Re-requests content so a video can be ready for the next attempt.
         rewardedVideo.RequestContent();
     }
@@ -75,7 +81,7 @@ public class TapJoyVideoManager : MonoBehaviour {
             if (AdsCallback.caller == AdsCallback.Caller.Worldspawner) {
                 WorldSpawner spawner = GameObject.Find("WorldSpawner").GetComponent<WorldSpawner>();
                 spawner.AdReward();
-            } else if (AdsCallback.caller == AdsCallback.Caller.Shop) {
+            } else if (AdsCallback.caller == AdsCallback.Caller.Rewarded) {
                 try {
                     GameObject.Find("RewaredVideo").GetComponent<ButtonRewardAd>().AdReward();
                 } catch {
