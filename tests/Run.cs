@@ -75,5 +75,34 @@ public class Run
 		Do("tap", "wait 0.6");
 	}
 
+	public void ChooseMode(string label)
+	{
+		for (int i = 0; i < 4 && Text("GamemodeLabel") != label; i++)
+			Do("tap ButtonGamemode", "wait 0.8");
+	}
+
+	/// <summary>Drops tiles off the mark until the round ends or a revive is offered.</summary>
+	public void PlayToEnd()
+	{
+		for (int i = 0; i < 30 && Find("EndGUI") == null && Find("ReviveGUI") == null; i++)
+			Drop(perfect: false);
+	}
+
+	/// <summary>Plays a scenario in new runs until each video network has served it once: the scripts pick one at random.</summary>
+	public static void OnBothNetworks(Action<Run> scenario, string ads = null)
+	{
+		bool tapjoy = false, heyzap = false;
+		for (int i = 0; i < 20 && !(tapjoy && heyzap); i++)
+		{
+			Run run = new Run(ads);
+			scenario(run);
+			tapjoy |= run.Logged("tapjoy: video");
+			heyzap |= run.Logged("heyzap: rewarded video");
+		}
+		Assert.True(tapjoy && heyzap);
+	}
+
+	public int Count(string line) { return Log.ToString().Split('\n').Count(l => l.TrimEnd() == line); }
+
 	public bool Logged(string line) { return Log.ToString().Contains(line); }
 }

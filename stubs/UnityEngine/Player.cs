@@ -122,7 +122,8 @@ namespace UnityEngine
 			foreach (var entry in later.Where(l => l.frame < frameCount).ToList())
 			{
 				later.Remove(entry);
-				entry.action();
+				try { entry.action(); }
+				catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message); }
 			}
 			foreach (var entry in destroyQueue.Where(d => d.at <= time).ToList())
 			{
