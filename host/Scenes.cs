@@ -12,7 +12,7 @@ public static class Scenes
 {
 	const int UILayer = 5;
 	static readonly LayerMask UIMask = 1 << UILayer;
-	public static readonly string[] SkinIds = { "Default", "Christmas", "Winter", "Chess", "Sheets", "Retro" };
+	static readonly string[] SkinIds = { "Default", "Christmas", "Winter", "Chess", "Sheets", "Retro" };
 
 	public static void Register()
 	{
