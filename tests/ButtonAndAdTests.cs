@@ -90,16 +90,14 @@ public class ButtonAndAdTests
 		Assert.Equal(1, run.Count("heyzap: interstitial shown"));
 	}
 
-	static Run LoseARushRoundEarly(string ads = "none", Run run = null)
+	static void LoseARushRoundEarly(Run run)
 	{
-		run = run ?? new Run(ads);
 		run.Do("wait 0.1");
 		StoreInventory.GiveItem("Rush", 1);
 		run.ToMenu().ChooseMode("RUSH");
 		run.Do("tap");
 		run.PlayToEnd();
 		run.Do("wait 2.2");
-		return run;
 	}
 
 	[Theory]
@@ -109,7 +107,7 @@ public class ButtonAndAdTests
 	{
 		Run run = new Run("none");
 		PlayerPrefs.SetInt("AdsCounter", 9);
-		LoseARushRoundEarly(run: run);
+		LoseARushRoundEarly(run);
 		Assert.Equal(10, PlayerPrefs.GetInt("AdsCounter"));
 		Assert.False(run.Logged("dialog"));
 		run.Do("tap ButtonRestart", "wait 1.6");
@@ -127,7 +125,7 @@ public class ButtonAndAdTests
 		StoreInventory.GiveItem(GameCore.removeAdsProductID, 1);
 		run = run.Again("none");
 		PlayerPrefs.SetInt("AdsCounter", 9);
-		LoseARushRoundEarly(run: run);
+		LoseARushRoundEarly(run);
 		run.Do("tap ButtonRestart", "wait 1.6");
 		Assert.Null(Run.Find("ButtonNoAds"));
 		Assert.False(run.Logged("interstitial shown"));
