@@ -45,9 +45,6 @@ public class GameModeManager : MonoBehaviour {
 
 	// Get references. If the stored gamemode is locked, fall back to Classic.
 	private void Awake() {
-		// Keeps the cycle index in step with the static mode that was kept from the last scene.
-		mode = (int)gameMode;
-
 		// If the store is not ready, GetItemBalance throws. The saved mode is then kept unchecked.
 		try {
 			string gm = GamemodeName();
@@ -56,6 +53,9 @@ public class GameModeManager : MonoBehaviour {
 				gamemodeUnlocked = true;
 			}
 		} catch {}
+
+		// Keeps the cycle index in step with the static mode that was kept from the last scene.
+		mode = (int)gameMode;
 
 		sound = GetComponent<AudioSource>();
 		myCollider = GetComponent<CircleCollider2D>();

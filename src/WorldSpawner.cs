@@ -453,7 +453,7 @@ public class WorldSpawner : MonoBehaviour
                             }
                         }
                     }
-                    else
+                    else if (rushIsRunning)
                     {
                         EndGame();
                     }

@@ -32,6 +32,16 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AfterALockedModeFallsBackToClassicTheModeButtonShowsRushNext()
+	{
+		Run run = new Run().ToMenu();
+		run.Do("tap ButtonGamemode", "wait 0.8", "tap ButtonShop", "wait 1.5", "tap ButtonHome", "wait 1.5");
+		Assert.Equal("CLASSIC", Run.Text("GamemodeLabel"));
+		run.Do("tap ButtonGamemode", "wait 0.8");
+		Assert.Equal("RUSH", Run.Text("GamemodeLabel"));
+	}
+
+	[Fact]
 	public void RushCountsTwentyFiveDownAndKeepsTheLowestTime()
 	{
 		Run run = new Run("none").ToMenu();
@@ -49,6 +59,20 @@ public class GameTests
 		Assert.Matches(@"^\d+\.\d\d$", time);
 		Assert.Equal("Best: " + time, Run.Text("BestScoreLabel"));
 		Assert.Equal(float.Parse(time), PlayerPrefs.GetFloat("BestRushScore"), 2);
+	}
+
+	[Fact]
+	public void ARushRoundWhoseLastTileIsTooNarrowStillShowsItsTime()
+	{
+		Run run = new Run("none").ToMenu();
+		StoreInventory.GiveItem("Rush", 1);
+		run.ChooseMode("RUSH");
+		run.Do("tap");
+		for (int i = 0; i < 25; i++)
+			run.Drop(perfect: i < 19);
+		Assert.True(Run.Tower.Last().localScale.x < 0.5f);
+		run.Do("wait 2.2");
+		Assert.Matches(@"^\d+\.\d\d$", Run.Text("ScoreLabel"));
 	}
 
 	[Fact]
