@@ -90,16 +90,6 @@ public class ButtonAndAdTests
 		Assert.Equal(1, run.Count("heyzap: interstitial shown"));
 	}
 
-	static void LoseARushRoundEarly(Run run)
-	{
-		run.Do("wait 0.1");
-		StoreInventory.GiveItem("Rush", 1);
-		run.ToMenu().ChooseMode("RUSH");
-		run.Do("tap");
-		run.PlayToEnd();
-		run.Do("wait 2.2");
-	}
-
 	[Theory]
 	[InlineData("yes", 1)]
 	[InlineData("no", 0)]
@@ -107,7 +97,7 @@ public class ButtonAndAdTests
 	{
 		Run run = new Run("none");
 		PlayerPrefs.SetInt("AdsCounter", 9);
-		LoseARushRoundEarly(run);
+		run.LoseARushRoundEarly();
 		Assert.Equal(10, PlayerPrefs.GetInt("AdsCounter"));
 		Assert.False(run.Logged("dialog"));
 		run.Do("tap ButtonRestart", "wait 1.6");
@@ -125,7 +115,7 @@ public class ButtonAndAdTests
 		StoreInventory.GiveItem(GameCore.removeAdsProductID, 1);
 		run = run.Again("none");
 		PlayerPrefs.SetInt("AdsCounter", 9);
-		LoseARushRoundEarly(run);
+		run.LoseARushRoundEarly();
 		run.Do("tap ButtonRestart", "wait 1.6");
 		Assert.Null(Run.Find("ButtonNoAds"));
 		Assert.False(run.Logged("interstitial shown"));

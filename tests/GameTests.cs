@@ -78,13 +78,9 @@ public class GameTests
 	[Fact]
 	public void ARushRoundLostEarlyShowsDashesAndKeepsTheBest()
 	{
-		Run run = new Run("none").ToMenu();
-		StoreInventory.GiveItem("Rush", 1);
+		Run run = new Run("none");
 		PlayerPrefs.SetFloat("BestRushScore", 30f);
-		run.ChooseMode("RUSH");
-		run.Do("tap");
-		run.PlayToEnd();
-		run.Do("wait 2.2");
+		run.LoseARushRoundEarly();
 		Assert.Equal("--", Run.Text("ScoreLabel"));
 		Assert.Equal("Best: 30.00", Run.Text("BestScoreLabel"));
 		Assert.True(run.Logged("heyzap: interstitial shown"));
@@ -224,10 +220,11 @@ public class GameTests
 		Assert.Equal("FAST", Run.Text("GamemodeLabel"));
 	}
 
+	static string Today { get { return DateTime.Now.DayOfYear.ToString() + DateTime.Now.Year.ToString(); } }
+
 	static void SetChallenge(int mode, float target)
 	{
-		string today = DateTime.Now.DayOfYear.ToString() + DateTime.Now.Year.ToString();
-		PlayerPrefs.SetInt(today, 1);
+		PlayerPrefs.SetInt(Today, 1);
 		PlayerPrefs.SetInt("ChallengeGM", mode);
 		PlayerPrefs.SetFloat("ChallengeScore", target);
 	}
@@ -266,7 +263,7 @@ public class GameTests
 		run.PlayToEnd();
 		run.Do("wait 1.1");
 		Assert.Equal(0, StoreInventory.GetItemBalance("diamonds"));
-		Assert.Equal(1, PlayerPrefs.GetInt(DateTime.Now.DayOfYear.ToString() + DateTime.Now.Year.ToString()));
+		Assert.Equal(1, PlayerPrefs.GetInt(Today));
 	}
 
 	[Fact]

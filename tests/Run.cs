@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -100,6 +101,17 @@ public class Run
 			heyzap |= run.Logged("heyzap: rewarded video");
 		}
 		Assert.True(tapjoy && heyzap);
+	}
+
+	/// <summary>With Rush owned, plays a Rush round from launch, loses it early and waits for the end screen.</summary>
+	public void LoseARushRoundEarly()
+	{
+		Do("wait 0.1");
+		StoreInventory.GiveItem("Rush", 1);
+		ToMenu().ChooseMode("RUSH");
+		Do("tap");
+		PlayToEnd();
+		Do("wait 2.2");
 	}
 
 	public int Count(string line) { return Log.ToString().Split('\n').Count(l => l.TrimEnd() == line); }

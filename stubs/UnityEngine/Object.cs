@@ -139,8 +139,8 @@ namespace UnityEngine
 				clone.gameObject = copy;
 				if (clone is MonoBehaviour script)
 					script.awoken = script.started = false;
-				if (clone is Renderer renderer && renderer.mat != null)
-					renderer.mat = new Material { color = renderer.mat.color, name = renderer.mat.name };
+				if (clone is Renderer renderer)
+					renderer.material = renderer.mat;
 				copy.components.Add(clone);
 			}
 			foreach (Transform child in transform.children.ToList())
