@@ -43,6 +43,11 @@ public class DiamondDisplayer : MonoBehaviour
 	{
 		UpdateAmount();
 	}
+
+	void OnDestroy()
+	{
+		StoreEvents.OnCurrencyBalanceChanged -= onCurrencyBalanceChanged;
+	}
 	
 	public void UpdateAmount()
 	{

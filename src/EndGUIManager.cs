@@ -76,6 +76,7 @@ public class EndGUIManager : MonoBehaviour
 			GameObject.Find("BestScoreLabel").GetComponent<TextMesh>().color = Color.white;
 		}
 		
+		interstitialImmediately = false;
 		if (GameModeManager.gameMode == GameModeManager.GameMode.Rush)
 		{
 			GameObject.Find("ScoreLabel").GetComponent<TextMesh>().characterSize = 0.075f;

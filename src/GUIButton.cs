@@ -255,6 +255,7 @@ public class GUIButton : MonoBehaviour
 		screenTexture.Apply();
 		
 		byte[] dataToSave = screenTexture.EncodeToPNG();
+		Destroy(screenTexture);
 		
 		string destination = System.IO.Path.Combine(Application.persistentDataPath,System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
 		
@@ -281,6 +282,7 @@ public class GUIButton : MonoBehaviour
 		screenTexture.Apply();
 		
 		byte[] dataToSave = screenTexture.EncodeToPNG();
+		Destroy(screenTexture);
 		
 		// The file name is the local time to the second, so two shares in the same second write to
 		// one file.
@@ -299,7 +301,7 @@ public class GUIButton : MonoBehaviour
 		
 		intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_TEXT"), thisShareText);
 		
-		intentObject.Call<AndroidJavaObject> ("setType", "image/jpeg");
+		intentObject.Call<AndroidJavaObject> ("setType", "image/png");
 		
 		//Start the native share
 		AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");

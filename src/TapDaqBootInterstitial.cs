@@ -9,19 +9,20 @@ using System;
 public class TapDaqBootInterstitial : MonoBehaviour
 {
     public static bool hasShowedInterstitial = false;
+    private bool isFirstRun = false;
     void Awake() {
         DontDestroyOnLoad(gameObject);
-        // On the very first run the flag is set so no interstitial fires, but OnEnable clears it
-        // again afterwards.
+        // On the very first run the flag is set so no interstitial fires, and OnEnable keeps it.
         if (PlayerPrefs.GetInt("FirstInterstitial") == 0) {
             hasShowedInterstitial = true;
+            isFirstRun = true;
             PlayerPrefs.SetInt("FirstInterstitial", 1);
         }
     }
 
     void OnEnable() {
         Tapdaq.hasInterstitialsAvailableForOrientation += DisplayInterstitialWhenAvailable;
-        hasShowedInterstitial = false;
+        hasShowedInterstitial = isFirstRun;
     }
 
     void DisplayInterstitialWhenAvailable(string orientation) {

@@ -14,6 +14,13 @@ public class TapJoyVideoManager : MonoBehaviour {
         TJPlacement.OnVideoComplete += HandleVideoComplete;
     }
 
+    void OnDestroy() {
+        Tapjoy.OnConnectSuccess -= HandleConnectSuccess;
+        TJPlacement.OnVideoStart -= HandleVideoStart;
+        TJPlacement.OnVideoError -= HandleVideoError;
+        TJPlacement.OnVideoComplete -= HandleVideoComplete;
+    }
+
     /// <summary>
     /// Returns false when no placement exists yet, because the null access throws and is caught.
     /// </summary>

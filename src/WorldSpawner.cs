@@ -863,6 +863,12 @@ public class WorldSpawner : MonoBehaviour
                         Heyzap.HZIncentivizedAd.ShowWithOptions(hzShowOptions);
                         KHD.SingletonCrossSceneAutoCreate<KHD.FlurryAnalytics>.Instance.LogEvent("VideoForRespawn");
                     }
+                    else
+                    {
+                        // No video is ready, so the timeout coroutine ends the round; the editor
+                        // revives below.
+                        didRespawn = Application.isEditor;
+                    }
                 }
                 else
                 {
@@ -875,6 +881,10 @@ public class WorldSpawner : MonoBehaviour
                     {
                         TapJoyVideoManager.ShowVideo();
                         KHD.SingletonCrossSceneAutoCreate<KHD.FlurryAnalytics>.Instance.LogEvent("VideoForRespawn");
+                    }
+                    else
+                    {
+                        didRespawn = Application.isEditor;
                     }
                 }
             }

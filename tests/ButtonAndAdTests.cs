@@ -36,7 +36,7 @@ public class ButtonAndAdTests
 		string png = Directory.GetFiles(run.DataPath, "*.png").Single();
 		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(png).Take(4));
 		string score = Run.Text("ScoreLabel");
-		Assert.True(run.Logged("currentActivity startActivity: action android.intent.action.SEND, type image/jpeg, text \"I stacked "
+		Assert.True(run.Logged("currentActivity startActivity: action android.intent.action.SEND, type image/png, text \"I stacked "
 			+ score + " tiles!\", stream file://" + png + ", chooser \"Share your tower\""));
 	}
 
@@ -66,11 +66,13 @@ public class ButtonAndAdTests
 	}
 
 	[Fact]
-	public void LaunchShowsTheBootInterstitialAndTheBanner()
+	public void LaunchShowsTheBannerAndTheBootInterstitialFromTheSecondRunOn()
 	{
 		Run run = new Run().ToMenu();
-		Assert.Equal(1, run.Count("tapdaq: interstitial shown"));
+		Assert.Equal(0, run.Count("tapdaq: interstitial shown"));
 		Assert.True(run.Logged("heyzap: banner shown at bottom"));
+		run = run.Again().ToMenu();
+		Assert.Equal(1, run.Count("tapdaq: interstitial shown"));
 	}
 
 	[Fact]

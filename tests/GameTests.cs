@@ -162,11 +162,13 @@ public class GameTests
 		});
 	}
 
-	static void EndsTheRound(Run run, string answer)
+	static void EndsTheRound(Run run, string answer, string adsByTheAnswer = null)
 	{
 		run.ToMenu().Do("tap");
 		run.PlayToEnd();
 		Assert.NotNull(Run.Find("ReviveGUI"));
+		if (adsByTheAnswer != null)
+			Environment.SetEnvironmentVariable("AD_VIDEOS", adsByTheAnswer);
 		run.Do(answer, "wait 1.1");
 		Assert.NotNull(Run.Find("EndGUI"));
 		Assert.Equal("Best: " + PlayerPrefs.GetInt("BestScore"), Run.Text("BestScoreLabel"));
@@ -184,6 +186,12 @@ public class GameTests
 	public void AReviveVideoClosedEarlyEndsTheRound()
 	{
 		Run.OnBothNetworks(run => EndsTheRound(run, "tap RespawnButtonYes"), "closed");
+	}
+
+	[Fact]
+	public void YesWhenNoVideoIsLeftByTheTapEndsTheRound()
+	{
+		EndsTheRound(new Run(), "tap RespawnButtonYes", "none");
 	}
 
 	[Fact]

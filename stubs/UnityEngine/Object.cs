@@ -154,7 +154,7 @@ namespace UnityEngine
 		{
 			destroyed = true;
 			foreach (Component c in components)
-				c.destroyed = true;
+				c.MarkDestroyed();
 			foreach (Transform child in transform.children)
 				child.gameObject.MarkDestroyed();
 		}
@@ -178,6 +178,14 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started;
+
+		/// <summary>A script that woke gets OnDestroy once, as it goes.</summary>
+		internal override void MarkDestroyed()
+		{
+			if (awoken && !destroyed)
+				Player.Call(this, "OnDestroy");
+			destroyed = true;
+		}
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

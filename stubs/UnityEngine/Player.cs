@@ -207,7 +207,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		static void Call(MonoBehaviour script, string name)
+		internal static void Call(MonoBehaviour script, string name)
 		{
 			MethodInfo method = FindMethod(script.GetType(), name);
 			if (method is null)
