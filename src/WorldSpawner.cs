@@ -70,8 +70,6 @@ public class WorldSpawner : MonoBehaviour
 
     private float speedMultiplier = 1;
 
-    static Dictionary <string, int> ai;
-
     void Awake()
     {
         grid = GameObject.Find("Grid").transform;
@@ -175,7 +173,7 @@ public class WorldSpawner : MonoBehaviour
                     particles = skinValues.retroParticles;
                     Destroy(GameObject.Find("StartTile"));
                     Transform firstBlock = Instantiate(prefapTile).transform;
-                    firstBlock.transform.localRotation = Quaternion.Euler(new Vector3(0,45,0));
+                    firstBlock.localRotation = Quaternion.Euler(new Vector3(0,45,0));
                     firstBlock.localScale = new Vector3(3, 0.8f, 3);
                     firstBlock.position = Vector3.zero;
                     activeTile = firstBlock;
@@ -196,7 +194,7 @@ public class WorldSpawner : MonoBehaviour
         if (particles != GameObject.Find("DefaultParticles"))
         {
             Destroy(GameObject.Find("DefaultParticles"));
-            GameObject graphics = Instantiate(particles) as GameObject;
+            GameObject graphics = Instantiate(particles);
             graphics.transform.parent = GameObject.Find("Background").transform;
         }
         Destroy(GetComponent<SkinValues>());
@@ -355,7 +353,7 @@ public class WorldSpawner : MonoBehaviour
                         expandTile = true;
                         // The fifth consecutive perfect grows the tile by 0.5, capped at 3, the
                         // starting size. Example: 2.8 becomes 3 rather than 3.3.
-                        if ((endScale + 0.5f > 3))
+                        if (endScale + 0.5f > 3)
                         {
                             endScale = 3;
                         }
@@ -401,7 +399,7 @@ public class WorldSpawner : MonoBehaviour
                 if (perfectPositionCounter > 0 || isPerfectlyPlaced)
                 {
                     GameObject.Find("DiamondDisplayer").GetComponent<DiamondDisplayer>().AddScore();
-                    GameObject scoreFly = Instantiate(prefapAddScore) as GameObject;
+                    GameObject scoreFly = Instantiate(prefapAddScore);
                     Destroy(scoreFly, 1);
                 }
 
@@ -614,8 +612,7 @@ public class WorldSpawner : MonoBehaviour
                     nextColorIndex = meshColors.Count - 1;
                 }
             }
-            Color newColor = new Color();
-            newColor = Color.Lerp(meshColors[colorIndex], meshColors[nextColorIndex], colorProgress);
+            Color newColor = Color.Lerp(meshColors[colorIndex], meshColors[nextColorIndex], colorProgress);
             activeTile.GetComponent<MeshRenderer>().material.color = newColor;
         }
     }
