@@ -61,7 +61,7 @@ public class ShopItems : MonoBehaviour {
 	// Many stuff involved here
 	private void OnClick() {
 		// Read before any branch, so a store error throws even when the skin is already owned.
-		int d = StoreInventory.GetItemBalance("diamonds");
+		int diamonds = StoreInventory.GetItemBalance("diamonds");
 		if(isBought) {
 			foreach(GameObject item in GameObject.FindGameObjectsWithTag("ShopItem"))
 				item.SendMessage("Unselect", 0, SendMessageOptions.RequireReceiver);
@@ -76,7 +76,7 @@ public class ShopItems : MonoBehaviour {
 			isFocused = true;
 			overlaySprite.color = new Color(.8f, .8f, .8f, 1);
 		}
-		else if(d >= price) {
+		else if(diamonds >= price) {
 			StoreInventory.BuyItem(gameObject.name);
 			SetBought();
 		}

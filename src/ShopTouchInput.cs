@@ -27,7 +27,7 @@ public class ShopTouchInput : MonoBehaviour {
 	private void Update() {
 		if(Input.GetMouseButtonDown(0) && allowInput) {
 			// The result is not used. The hit object handles the tap through OnClick.
-			bool hit2D = Check2DHit();
+			Check2DHit();
 		}
 	}
 
